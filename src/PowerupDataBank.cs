@@ -72,9 +72,24 @@ public class PowerupDataBank : MonoBehaviour, ISerializable
 
 		public void Serialize(string _rootKey)
 		{
+			string key = _rootKey + m_id + ".";
+			PlayerPrefs.SetInt(key + "Type", (int)m_type);
+			PlayerPrefs.SetInt(key + "ActiveMode", (int)m_activeMode);
+			PlayerPrefs.SetFloat(key + "Value", m_value);
+			PlayerPrefs.SetFloat(key + "SecondaryValue", m_secondaryValue);
+			PlayerPrefs.SetFloat(key + "Duration", m_duration);
+			PlayerPrefs.SetFloat(key + "ButtonCooldown", m_buttonCooldown);
 		}
 		public void Deserialize(string _rootKey)
 		{
+			// Values never saved keep what the record holds.
+			string key = _rootKey + m_id + ".";
+			m_type = (PowerupType)PlayerPrefs.GetInt(key + "Type", (int)m_type);
+			m_activeMode = (PowerActiveMode)PlayerPrefs.GetInt(key + "ActiveMode", (int)m_activeMode);
+			m_value = PlayerPrefs.GetFloat(key + "Value", m_value);
+			m_secondaryValue = PlayerPrefs.GetFloat(key + "SecondaryValue", m_secondaryValue);
+			m_duration = PlayerPrefs.GetFloat(key + "Duration", m_duration);
+			m_buttonCooldown = PlayerPrefs.GetFloat(key + "ButtonCooldown", m_buttonCooldown);
 		}
 	}
 		
