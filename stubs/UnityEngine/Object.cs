@@ -187,6 +187,14 @@ namespace UnityEngine
         /// </summary>
         public Component AddComponent(Type type)
         {
+            return AddComponent(type, null);
+        }
+
+        /// <summary>
+        /// As a loaded scene does, fills the inspector fields (see Host.Set) before Awake.
+        /// </summary>
+        public Component AddComponent(Type type, object fields)
+        {
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
                 if (GetComponent(r.type) == null)
@@ -198,6 +206,10 @@ namespace UnityEngine
             Component c = (Component)Activator.CreateInstance(type);
             c.m_gameObject = this;
             m_components.Add(c);
+            if (fields != null)
+            {
+                Host.Set(c, fields);
+            }
             if (c is MonoBehaviour)
             {
                 Host.Call(c, "Awake", null);
