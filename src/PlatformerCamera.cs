@@ -227,10 +227,8 @@ public class PlatformerCamera : MonoBehaviour {
         transform.position = position + cameraOffset * -(p * m_zoom);
         transform.LookAt(lookAt);
 
-        // The blend runs only while both direction and time are nonzero, and the time is clamped
-        // to 0..1.
-        if (m_overrideTransformDirection != 0f && 
-            m_overrideTransformTime != 0f)
+        // The blend runs while it has a direction, and the time is clamped to 0..1.
+        if (m_overrideTransformDirection != 0f)
         {
             m_overrideTransformTime = Mathf.Clamp01(
                 m_overrideTransformTime + Time.deltaTime * m_overrideTransformDirection);

@@ -75,14 +75,15 @@ namespace UnityEngine
                     }
                 }
             }
-            foreach (MonoBehaviour b in live)
+            foreach (string message in new[] { "OnPreRender", "OnPostRender" })
             {
-                if (!Runs(b) || !b.camera || !b.camera.enabled)
+                foreach (MonoBehaviour b in live)
                 {
-                    continue;
+                    if (Runs(b) && b.camera && b.camera.enabled)
+                    {
+                        Call(b, message, null);
+                    }
                 }
-                Call(b, "OnPreRender", null);
-                Call(b, "OnPostRender", null);
             }
 
             for (Pending p = NextDue(); p != null; p = NextDue())
