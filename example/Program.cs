@@ -107,7 +107,7 @@ static class Program
         st.Override.SendMessage("OnTriggerEnter", st.Ragdoll.GetComponent<Collider>(), SendMessageOptions.RequireReceiver);
         Frames(10);
         st.Controller.ChangeState(PlayerBehaviour.eWipeout);
-        Say("wiped out: penalty " + st.Machine.m_scorePenalty + ", powerup button " + st.Hud.transform.Find("PowerupButton").GetComponent<UIButton>().controlIsEnabled);
+        Say("wiped out: penalty " + st.Machine.m_scorePenalty + ", powerup button " + st.PowerupButton.controlIsEnabled);
 
         st.Replay.StartPlayback();
         Input.mousePosition = new Vector3(938.4f, 100f, 0f);

@@ -249,6 +249,7 @@ public static class Scenes
         public Powerup Hat;
         public PowerupDataBank Powerups;
         public MainHUD Hud;
+        public UIButton PowerupButton;
         public GameObject PlayButton;
         public DebugInfo Debug;
 
@@ -298,7 +299,8 @@ public static class Scenes
         Add<PlatformerCameraOverride>(st.Override, new { m_cameraNode = overrideNode.transform, m_blendTime = 2f });
 
         GameObject hud = Obj("HUD", null);
-        st.Hud = Add<MainHUD>(hud, new { m_powerupButton = Obj("PowerupButton", hud, typeof(UIButton)).GetComponent<UIButton>() });
+        st.PowerupButton = Obj("PowerupButton", hud, typeof(UIButton)).GetComponent<UIButton>();
+        st.Hud = Add<MainHUD>(hud, new { m_powerupButton = st.PowerupButton });
         GameObject replayScreen = Obj("ReplayScreen", null);
         st.PlayButton = Obj("PlayButton", replayScreen, typeof(UIButton));
         st.PlayButton.SetActiveRecursively(false);

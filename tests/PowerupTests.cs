@@ -11,11 +11,6 @@ public class PowerupTests : Play
         Frames(1);
     }
 
-    bool PowerupButton
-    {
-        get { return st.Hud.transform.Find("PowerupButton").GetComponent<UIButton>().controlIsEnabled; }
-    }
-
     ParticleSystem Effect(string name)
     {
         return st.Hat.transform.Find(name + "(Clone)").GetComponent<ParticleSystem>();
@@ -36,11 +31,11 @@ public class PowerupTests : Play
         Assert.False(st.Hat.IsActive);
         Assert.Equal(1f, st.Hat.Value);
         Assert.False(Effect("HatBurst").isPlaying);
-        Assert.True(st.Hat.IsCoolingDown && !PowerupButton);
+        Assert.True(st.Hat.IsCoolingDown && !st.PowerupButton.controlIsEnabled);
 
         Frames(150);
         Assert.False(st.Hat.IsCoolingDown);
-        Assert.True(PowerupButton);
+        Assert.True(st.PowerupButton.controlIsEnabled);
     }
 
     [Fact]
@@ -72,7 +67,7 @@ public class PowerupTests : Play
         Assert.False(Effect("HatGlow").isPlaying);
         st.Hud.EnablePowerupButton(false);
         st.Hat.Cooldown();
-        Assert.False(PowerupButton);
+        Assert.False(st.PowerupButton.controlIsEnabled);
     }
 
     [Fact]

@@ -12,11 +12,6 @@ public class WipeoutTests : Play
         st.Raise(EStageEvent.CharacterObstacleEntered, st.Sweeper);
     }
 
-    bool PowerupButton
-    {
-        get { return st.Hud.transform.Find("PowerupButton").GetComponent<UIButton>().controlIsEnabled; }
-    }
-
     void WipeOutAndReplay(int recordedFrames)
     {
         Frames(recordedFrames);
@@ -42,7 +37,7 @@ public class WipeoutTests : Play
         Assert.True(st.Machine.m_hasCharacterWipedout);
         Assert.Equal(1, Achievement("just_dripping"));
         Assert.Equal(0.5f, st.Machine.m_scorePenalty);
-        Assert.False(st.Hat.IsActive || st.Hat.IsCoolingDown || PowerupButton);
+        Assert.False(st.Hat.IsActive || st.Hat.IsCoolingDown || st.PowerupButton.controlIsEnabled);
         Assert.False(st.Hat.transform.Find("HatBurst(Clone)").GetComponent<ParticleSystem>().isPlaying);
     }
 
