@@ -112,8 +112,10 @@ public class CameraTests : Play
     public void FogIsOnOnlyWhileItsCameraRenders()
     {
         FogProbe probe = st.Camera.AddComponent<FogProbe>();
+        FogProbe guiProbe = new GameObject("GUI Camera", typeof(Camera), typeof(FogProbe)).GetComponent<FogProbe>();
         Frames(1);
         Assert.True(probe.fogWhileRendering);
+        Assert.False(guiProbe.fogWhileRendering);
         Assert.False(RenderSettings.fog);
     }
 

@@ -75,13 +75,22 @@ namespace UnityEngine
                     }
                 }
             }
-            foreach (string message in new[] { "OnPreRender", "OnPostRender" })
+            List<Camera> rendered = new List<Camera>();
+            foreach (MonoBehaviour b in live)
             {
-                foreach (MonoBehaviour b in live)
+                Camera cam = b.camera;
+                if (cam && cam.enabled && !rendered.Contains(cam))
                 {
-                    if (Runs(b) && b.camera && b.camera.enabled)
+                    rendered.Add(cam);
+                    foreach (string message in new[] { "OnPreRender", "OnPostRender" })
                     {
-                        Call(b, message, null);
+                        foreach (MonoBehaviour own in live)
+                        {
+                            if (own.camera == cam && Runs(own))
+                            {
+                                Call(own, message, null);
+                            }
+                        }
                     }
                 }
             }
