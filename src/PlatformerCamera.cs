@@ -65,8 +65,8 @@ public class PlatformerCamera : MonoBehaviour {
             m_course = FindObjectOfType(typeof(CourseDescriptor)) as CourseDescriptor;
         }
 
-        //get course camera node data
-        List<Transform> c = m_course.InGameCameraNodes;
+        //get course camera node data; without a course there are no nodes
+        List<Transform> c = m_course != null ? m_course.InGameCameraNodes : new List<Transform>();
 
         if (c.Count > 0)
         {

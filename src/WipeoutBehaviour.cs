@@ -38,8 +38,9 @@ public class WipeoutBehaviour : StateBehaviour
 		m_scrubMode = false;
 		m_debugInfo = FindObjectOfType(typeof(DebugInfo)) as DebugInfo;
 		PlayerSounds playerSounds = Controller.GetComponent<PlayerSounds>();
-		// While a replay is loading, the wipeout sound, the ragdoll message and the LevelScores
-		// wipeout are skipped, so a loaded replay does not count against the round.
+		// While a replay is loading, the wipeout sound, the ragdoll message, the LevelScores
+		// wipeout and the penalty halving are skipped, so a loaded replay does not count against
+		// the round.
 		if(playerSounds && !GameManager.Instance.LoadingReplay)
 			playerSounds.Wipeout();
 		m_Ragdoll.Ragdoll(true,1.0f);
@@ -50,11 +51,11 @@ public class WipeoutBehaviour : StateBehaviour
 			m_Ragdoll.SendMessage("EnterWipeoutState", SendMessageOptions.DontRequireReceiver);	
 		
 			LevelScores.Instance.Wipeout(StageStateMachine.Instance.ObstacleIndex);
-		}
 		
-		// Each wipeout halves the penalty multiplier, e.g. 1.0 to 0.5 to 0.25; LevelScores sets it
-		// back to 1.0 when an obstacle is finished.
-		StageStateMachine.Instance.m_scorePenalty /= 2.0f;
+			// Each wipeout halves the penalty multiplier, e.g. 1.0 to 0.5 to 0.25; LevelScores sets it
+			// back to 1.0 when an obstacle is finished.
+			StageStateMachine.Instance.m_scorePenalty /= 2.0f;
+		}
 	
 		if (Controller.HatPowerup != null)
 		{

@@ -137,6 +137,14 @@ public class CameraTests : Play
     }
 
     [Fact]
+    public void PlatformerCameraWithoutACourseUsesTheSameFallback()
+    {
+        Object.Destroy(Object.FindObjectOfType(typeof(CourseDescriptor)));
+        Frames(2);
+        Near(new Vector3(1.5f, 1.7f, -7f), CameraPosition);
+    }
+
+    [Fact]
     public void PlatformerCameraFollowsHeightOnlyOnTheGround()
     {
         st.Player.transform.position = new Vector3(0f, 4f, 0f);

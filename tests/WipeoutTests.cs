@@ -49,7 +49,7 @@ public class WipeoutTests : Play
         Assert.DoesNotContain("Scream", Log.ToString());
         Assert.False(st.Machine.m_hasCharacterWipedout);
         Assert.Equal(0, Achievement("just_dripping"));
-        Assert.Equal(0.5f, st.Machine.m_scorePenalty);
+        Assert.Equal(1f, st.Machine.m_scorePenalty);
     }
 
     [Fact]
