@@ -66,9 +66,9 @@ public class PlatformerCamera : MonoBehaviour {
         }
 
         //get course camera node data; without a course there are no nodes
-        List<Transform> c = m_course != null ? m_course.InGameCameraNodes : new List<Transform>();
+        List<Transform> c = m_course != null ? m_course.InGameCameraNodes : null;
 
-        if (c.Count > 0)
+        if (c != null && c.Count > 0)
         {
             int l = 0;
             while (l < c.Count && c[l].position.x < x)
