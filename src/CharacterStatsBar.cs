@@ -2,7 +2,6 @@
  * Lights the first numStars stars of a bar by playing their first animation and returns the rest
  * to their static frame.
  */
-using System.Runtime.CompilerServices;
 using UnityEngine;
 
 public class CharacterStatsBar : MonoBehaviour

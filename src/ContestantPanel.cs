@@ -6,7 +6,6 @@
  * so the panel is drawn whether Set comes before or after Start. Until Set supplies a contestant,
  * Refresh does nothing.
  */
-using System.Runtime.CompilerServices;
 using UnityEngine;
 
 public class ContestantPanel : MonoBehaviour

@@ -3,7 +3,6 @@
  * The choice is made once in Start from the user's lefty-controls setting, so changing that
  * setting afterwards does not move them.
  */
-using System.Runtime.CompilerServices;
 using UnityEngine;
 
 public class ControlSchemeScreen : MonoBehaviour
