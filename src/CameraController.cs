@@ -58,7 +58,7 @@ public class CameraController : MonoBehaviour
         m_camTarget = target;
         m_target = target.transform;
 
-        yoyoy = m_target.localPosition;
+        m_targetLocalPosition = m_target.localPosition;
 
         // Places the camera m_minZoom units back along its current forward from the offset target
         // point. It then restores the orientation saved in Awake, resets zoom to the minimum and
@@ -220,7 +220,7 @@ public class CameraController : MonoBehaviour
     private Vector3 m_offsetPosition;
     private Quaternion m_orientation;
 
-    public Vector3 yoyoy;
+    public Vector3 m_targetLocalPosition;
     private Quaternion targetRotation;
 
     /// <summary>
