@@ -42,7 +42,6 @@ public class ContestantPanel : MonoBehaviour
 	{
 		if (m_contestant != null)
 		{
-			Transform transform = base.transform;
 			PackedSprite background = transform.Find("infoPanel/Background").GetComponent<PackedSprite>();
 			// Also making the colour the sprite's default animation keeps it when the sprite falls
 			// back to its default.

@@ -86,8 +86,8 @@ public class CreditsMenu : UIPage
             {
                 // The duration is m_scrollSpeed times the remaining fraction times the item count:
                 // at speed 0.5, position 0.2 and 30 items it is 0.5 × 0.8 × 30 = 12 seconds.
-                m_scroller.ScrollToItem(m_scroller.Count - 1, (m_scrollSpeed * (1.0f - m_scroller.ScrollPosition)) * (float)m_scroller.Count);
-                m_scroller.ScrollToPos(1, (m_scrollSpeed * (1.0f - m_scroller.ScrollPosition)) * (float)m_scroller.Count, EZAnimation.EASING_TYPE.Linear);
+                m_scroller.ScrollToItem(m_scroller.Count - 1, (m_scrollSpeed * (1.0f - m_scroller.ScrollPosition)) * m_scroller.Count);
+                m_scroller.ScrollToPos(1, (m_scrollSpeed * (1.0f - m_scroller.ScrollPosition)) * m_scroller.Count, EZAnimation.EASING_TYPE.Linear);
             }
 
         m_prevPos = m_scroller.ScrollPosition;

@@ -131,7 +131,7 @@ public class LevelScores : MonoBehaviour
     public void Start()    
     {
         s_instance = this;
-        StageEventManager.Instance.onStageEvent += new StageEventManager.EventDelegate(HandleStageEvent);
+        StageEventManager.Instance.onStageEvent += HandleStageEvent;
 		m_scores = GameManager.Instance.GetComponent<LevelScoreValue>();
     }
     
