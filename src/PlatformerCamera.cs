@@ -199,7 +199,7 @@ public class PlatformerCamera : MonoBehaviour {
         //camera tracking position
         Vector3 cameraOffset = m_defaultLookDirection;
         // Without track nodes, the camera looks along its start direction from 7 units away.
-        float p = 7f;
+        float distance = 7f;
 
         Quaternion trackOr;
         Vector3 trackPos;
@@ -213,7 +213,7 @@ public class PlatformerCamera : MonoBehaviour {
             cameraOffset = mtx.MultiplyVector(Vector3.forward);
             // With track nodes, the distance is the depth gap between the look point and the
             // interpolated node.
-            p = lookAt.z - trackPos.z;
+            distance = lookAt.z - trackPos.z;
         }
             
         Vector3 position = ConstrainToLevel(
@@ -224,7 +224,7 @@ public class PlatformerCamera : MonoBehaviour {
 
         // The level clamp moves only the camera position, while it still looks at the unclamped
         // point.
-        transform.position = position + cameraOffset * -(p * m_zoom);
+        transform.position = position + cameraOffset * -(distance * m_zoom);
         transform.LookAt(lookAt);
 
         // The blend runs while it has a direction, and the time is clamped to 0..1.

@@ -51,25 +51,25 @@ public class PlayerImpactSounds : MonoBehaviour
                         return;
                     }
 
-                    AudioClip source = m_impactSound;
+                    AudioClip clip = m_impactSound;
 
-                    if (source != null)
+                    if (clip != null)
                     {
-                        AudioSource.PlayClipAtPoint(source, collisionInfo.contacts[0].point);
+                        AudioSource.PlayClipAtPoint(clip, collisionInfo.contacts[0].point);
                     }
 
 
                     // Range(0, 2) returns 0 or 1, so about half the time the level's comedy sound
                     // replaces the impact clip for the replay registration; the clip already
                     // played at the contact point is unchanged.
-                    if ((UnityEngine.Random.Range(0, 2) == 1))
+                    if (UnityEngine.Random.Range(0, 2) == 1)
                     {
-                        source = LevelSoundManager.Instance.ComedySound;
+                        clip = LevelSoundManager.Instance.ComedySound;
                     }
 
-                    if (source != null)
+                    if (clip != null)
                     {
-                        StageStateMachine.Instance.Character.GetComponent<Replay>().RegisterSoundPlay(source);
+                        StageStateMachine.Instance.Character.GetComponent<Replay>().RegisterSoundPlay(clip);
                     }
                     
                     // The cooldown restarts only after a qualifying hit, not on every collision.
